@@ -1,0 +1,100 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+
+/// <summary>
+/// Daily login reward that climbs 250, 500, 1000, 2000, 4000 on consecutive days and wraps back to
+/// the first step after the fifth.
+/// </summary>
+public class DailyBonus : MonoBehaviour
+{
+	
+	public UIButton closeButton;
+	public GameObject[] arrows;
+	
+	private int reward = -1;
+	int[] bonus = new int[]{250,500,1000,2000,4000};
+
+	public void CloseButtonClick(){
+		setWin(reward);
+		StartCoroutine(destroyDelay());
+	}
+
+	IEnumerator destroyDelay(){
+		yield return new WaitForSeconds(0.2f);
+		Destroy(gameObject);
+	}
+
+	
+	void OnEnable(){
+		if(GPgames.Instance != null){
+			GPgames.Instance.reportA1();
+		}
+	foreach(GameObject arrow in arrows){
+		NGUITools.SetActive(arrow,false);
+	}
+
+	int currentBonusId = PlayerPrefs.GetInt(Settings.BONUS_COUNT_PREF, 0);
+	int lastPlayedDay = PlayerPrefs.GetInt(Settings.BONUS_LAST_DAY_PLAYED, -1);
+	// DayOfYear restarts at 1 each January, so a login on 1 January after 31 December gives a
+	// difference that is not 1 and resets the streak.
+	int today = DateTime.Now.DayOfYear;
+
+
+	if(lastPlayedDay == -1){
+
+			NGUITools.SetActive(arrows[0],true);
+
+			PlayerPrefs.SetInt(Settings.BONUS_LAST_DAY_PLAYED,today);
+			PlayerPrefs.SetInt(Settings.BONUS_COUNT_PREF,1);
+			reward = bonus[0];
+
+		}
+
+		else{
+		// Only exactly one day later continues the streak; a second open on the same day
+		// (difference 0) also resets it to the first reward.
+		if(today - lastPlayedDay == 1){
+				NGUITools.SetActive(arrows[currentBonusId],true);
+
+				 reward = bonus[currentBonusId];
+
+				PlayerPrefs.SetInt(Settings.BONUS_LAST_DAY_PLAYED,today);
+				
+				// The stored count is the index of the next reward, so it wraps to 0 after index 4
+				// to keep arrows and bonus in range.
+				currentBonusId += 1;
+
+				if(currentBonusId == 5){
+					currentBonusId = 0;
+				}
+
+				PlayerPrefs.SetInt(Settings.BONUS_COUNT_PREF,currentBonusId);
+			}
+
+				else{
+					NGUITools.SetActive(arrows[0],true);
+					PlayerPrefs.SetInt(Settings.BONUS_LAST_DAY_PLAYED,today);
+					PlayerPrefs.SetInt(Settings.BONUS_COUNT_PREF,1);
+					reward = bonus[0];
+				}
+			}
+
+	}
+
+	void setWin(int win){
+		Player.Instance.Balance += win;
+		Player.Instance.AddPoints(win);
+		ConnectionManager.Instance.CommitPlayer();
+		ConnectionManager.Instance.CommitBonus3();
+	}
+
+	void setCloseActive(){
+		closeButton.gameObject.SetActive(true);
+	}
+
+	void setDisabled(int button,int bonus){
+
+	}
+}
