@@ -124,6 +124,7 @@ public abstract class Auth {
 			Player.Instance.PointCap = ParseUser.CurrentUser.Get<int>("levelCap");
 
 			Toast.Instance.Hide();
+			conClb();
 		});
 
 		GetServerTime((DateTime time) => {
