@@ -49,6 +49,7 @@ public static class Host
                 if (button == null) return "No button " + rest;
                 bool clicked = false;
                 Engine.Step(() => clicked = button.Click());
+                Engine.Run(Time.deltaTime);
                 return clicked ? "" : rest + " is disabled";
             case "pick":
                 int space = rest.LastIndexOf(' ');
@@ -57,6 +58,7 @@ public static class Host
                 UIButton owner = list.GetComponent<UIButton>();
                 if (owner != null && !owner.isEnabled) return rest.Substring(0, space) + " is disabled";
                 Engine.Step(() => list.value = rest.Substring(space + 1));
+                Engine.Run(Time.deltaTime);
                 return "";
             default:
                 return "Commands: click NAME, pick NAME VALUE, key Escape, wait SECONDS, show, quit";

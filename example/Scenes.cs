@@ -178,7 +178,7 @@ public static class Scenes
         c.doubleUpButton = Button(bar, "DoubleUp", 300, 0, c.StartDoubleUpGame, "DOUBLE UP", null, false);
         Button(bar, "PayTableButton", 450, 0, c.switchPayTable, "PAY TABLE");
 
-        var bonusGame = Obj("BonusGame", ui, 0, 100);
+        var bonusGame = Obj("BonusGame", ui, 0, -60);
         var bonus = bonusGame.AddComponent<BonusGameController>();
         EventDelegate.Callback[] picks = { bonus.card1click, bonus.card2click, bonus.card3click };
         var cards = new GameObject[3];
@@ -191,11 +191,11 @@ public static class Scenes
         bonus.card1 = cards[0];
         bonus.card2 = cards[1];
         bonus.card3 = cards[2];
-        Button(bonusGame, "BonusBack", 0, -120, bonus.Back, "COLLECT");
+        Button(bonusGame, "BonusBack", 0, -50, bonus.Back, "COLLECT");
         bonusGame.SetActive(false);
         c.bonusGameContainer = bonusGame;
 
-        var doubleUpGame = Obj("DoubleUpGame", ui, 0, 100);
+        var doubleUpGame = Obj("DoubleUpGame", ui, 0, -400);
         var doubleUp = doubleUpGame.AddComponent<DoubleUpGameController>();
         Bind(doubleUpGame, 0, 150, doubleUp, "BetText");
         Button(doubleUpGame, "Red", -300, 80, doubleUp.Win2Red, "RED");

@@ -24,6 +24,7 @@ public class BonusGameController : MonoBehaviour
 		
 		RandomGenerator rand = new RandomGenerator();
 		
+		winCount = 0;
 		rewards= new int[3];
 		
 		int lvl = Player.Instance.Level;

@@ -420,22 +420,22 @@ public class SlotsGameController : GameBase
         }
 
 
-        // Free spins cost nothing. The count drops before slotsGame.Spin, so Spin receives the
-        // number that remain after this one.
+        // Free spins cost nothing. Spin receives the count that includes this spin, so a free spin
+        // is dealt as one; the count drops after it.
         if (this.freeSpins <= 0)
         {
             Player.Instance.Balance -= bet;
         }
+
+        win = 0;
+
+        SpinResult spinResult = this.slotsGame.Spin(this.freeSpins);
 
         if (this.freeSpins > 0)
         {
             this.freeSpins--;
         }
 
-
-        win = 0;
-
-        SpinResult spinResult = this.slotsGame.Spin(this.freeSpins);
 
         yield return StartCoroutine(this.startSpinning(spinResult));
 

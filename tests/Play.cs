@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,4 +38,22 @@ public static class Play
     }
 
     public static string Show() { return Host.Show(); }
+
+    /// <summary>A new phone, the game started and the given game opened from the menu.</summary>
+    public static void Open(string game)
+    {
+        NewPhone();
+        Start();
+        Do("click " + game, "wait 1");
+    }
+
+    public static float Balance { get { return Player.Instance.Balance; } }
+
+    /// <summary>The slot reels as show reads them: the rows of five tiles, top to bottom.</summary>
+    public static List<List<Symbol>> Grid()
+    {
+        var rows = Show().Split('\n').Select(l => l.Replace("*", "").Split("  "))
+            .Where(r => r.Length == 5 && r.All(t => Regex.IsMatch(t, "^s[0-9]+$"))).ToList();
+        return Enumerable.Range(0, 5).Select(col => rows.Select(r => SymbolMap.GetMap(0).Keys.First(k => k.ImageFile == r[col])).ToList()).ToList();
+    }
 }

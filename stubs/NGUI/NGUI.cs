@@ -181,8 +181,11 @@ public class PropertyBinding : MonoBehaviour
     public Component source;
     public string property;
 
+    private System.Reflection.PropertyInfo info;
+
     private void Update()
     {
-        GetComponent<UILabel>().text = Convert.ToString(source.GetType().GetProperty(property).GetValue(source));
+        info = info ?? source.GetType().GetProperty(property);
+        GetComponent<UILabel>().text = Convert.ToString(info.GetValue(source));
     }
 }

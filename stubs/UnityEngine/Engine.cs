@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static string pendingLevel;
         internal static int frameCount;
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly FrameScheduler scheduler = new FrameScheduler();
 
         /// <summary>Exceptions thrown by the game's scripts, logged as Unity logs them.</summary>
@@ -41,6 +41,7 @@ namespace UnityEngine
             foreach (Transform root in roots.ToList()) MarkDestroyed(root.gameObject);
             roots.Clear(); destroyQueue.Clear(); coroutines.Clear(); Errors.Clear();
             Time.now = 0; frameCount = 0;
+            Social.Reset();
             Step(() => Load(scene));
         }
 
@@ -75,7 +76,10 @@ namespace UnityEngine
         {
             frameCount++;
             Time.now += Time.deltaTime;
-            var behaviours = All().SelectMany(t => t.gameObject.components).OfType<MonoBehaviour>().ToList();
+            var behaviours = new List<MonoBehaviour>();
+            foreach (Transform t in All())
+                foreach (Component c in t.gameObject.components)
+                    if (c is MonoBehaviour m) behaviours.Add(m);
             foreach (MonoBehaviour b in behaviours)
             {
                 if (b.started || !b.live) continue;
@@ -175,7 +179,7 @@ namespace UnityEngine
         internal static object Call(Component target, string name, object arg)
         {
             Type type = target.GetType();
-            string key = type.FullName + "." + name + (arg == null ? "" : "/1");
+            var key = (type, name, arg == null);
             if (!methods.TryGetValue(key, out MethodInfo method))
             {
                 for (Type t = type; method == null && t != null && t != typeof(Component); t = t.BaseType)

@@ -89,7 +89,11 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components) if (c is T found) return found;
+            return default(T);
+        }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         public T GetComponentInChildren<T>()

@@ -27,15 +27,18 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (user.authenticated && !achievements.Contains(achievementID)) achievements.Add(achievementID);
-            Debug.Log("Achievement " + achievementID + (user.authenticated ? " unlocked" : " not sent: not signed in"));
+            if (user.authenticated && !achievements.Contains(achievementID))
+            {
+                achievements.Add(achievementID);
+                Debug.Log("Achievement unlocked: " + achievementID);
+            }
             callback(user.authenticated);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             if (user.authenticated && (!scores.ContainsKey(board) || scores[board] < score)) scores[board] = score;
-            Debug.Log("Score " + score + " reported to " + board);
+            if (user.authenticated) Debug.Log("Score " + score + " reported to " + board);
             callback(user.authenticated);
         }
 
@@ -51,7 +54,7 @@ namespace UnityEngine
             foreach (string id in achievements) Debug.Log("  " + id);
         }
 
-        /// <summary>A new player (a new start) signs in afresh.</summary>
-        public static void SignOut() { user.authenticated = false; achievements.Clear(); scores.Clear(); }
+        /// <summary>A new start of the game signs in afresh.</summary>
+        internal static void Reset() { user.authenticated = false; achievements.Clear(); scores.Clear(); }
     }
 }
