@@ -10,12 +10,27 @@ public class SlotsTests
 {
     private static readonly LineChecker lines = new LineChecker { ActiveLines = Enumerable.Repeat(true, 25).ToArray() };
 
+    private static int Ads() { return Play.Log.Split("Interstitial ADMOB_INTERSTITIAL_AD_UNIT_ID shown").Length; }
+
+    /// <summary>Presses Spin until the reels turn (a ninth press shows an ad instead).</summary>
+    private static void Spin()
+    {
+        int ads = Ads();
+        Play.Do("click Spin", "wait 5");
+        if (Ads() > ads) Play.Do("click Spin", "wait 5");
+    }
+
     /// <summary>Spins (collecting any bonus round on the way) until the screen shows what is asked.</summary>
     private static bool SpinUntil(Func<string, bool> seen, int spins = 300)
     {
         for (int i = 0; i < spins; i++)
         {
-            Play.Do("click Spin", "wait 5");
+            if (Play.Balance < 25)
+            {
+                Player.Instance.Balance = 1000;
+                Play.Do("click BetUp", "click BetDown");
+            }
+            Spin();
             if (seen(Play.Show())) return true;
             Play.Do("click COLLECT", "wait 1");
         }
@@ -105,7 +120,7 @@ public class SlotsTests
         Play.Do("wait 3", "click BetUp");
         Assert.Contains("$25  [BET +]", Play.Show());
         float before = Play.Balance;
-        Play.Do("click Spin", "wait 5");
+        Spin();
         int win = lines.FindPayingLines(Play.Grid()).Sum(g => g.Payback);
         Assert.Equal(before + win, Play.Balance);
     }
