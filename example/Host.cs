@@ -107,7 +107,7 @@ public static class Host
         for (Transform p = t; p != null; offset = offset + p.localPosition, p = p.parent)
         {
             UIPanel panel = p.GetComponent<UIPanel>();
-            if (panel != null && p != t && (Math.Abs(offset.y) > panel.height / 2 || Math.Abs(offset.x) > panel.width / 2)) return false;
+            if (panel != null && panel.clipping && p != t && (Math.Abs(offset.y) > panel.height / 2 || Math.Abs(offset.x) > panel.width / 2)) return false;
         }
         return true;
     }

@@ -149,6 +149,7 @@ public static class Scenes
         var renderer = reels.AddComponent<ReelRenderer>();
         renderer.reelArea = Obj("ReelArea", reels);
         renderer.reelArea.AddComponent<UIPanel>().height = 300;
+        renderer.reelArea.GetComponent<UIPanel>().clipping = true;
         renderer.linesArea = Obj("LinesArea", reels);
         renderer.spaceBetween = 10;
         renderer.spritePrefab = Prefab("Tile");
@@ -225,6 +226,7 @@ public static class Scenes
         go.AddComponent<UIPanel>().height = 100;
         var deck = go.AddComponent<T>();
         deck.cardsGrid = Obj("Cards", go).AddComponent<UIGrid>();
+        Label(go, -40, 0, "|", "Edge");
         deck.cardPrefab = Card();
         deck.scoreTitleLabel = Label(go, 0, -70, "SCORE", "ScoreTitle");
         deck.scoreLabel = Label(go, 60, -70, "0", "Score");
@@ -239,10 +241,10 @@ public static class Scenes
         c.playerDeckInitial = new BlackjackPlayerDeckController[6];
         for (int i = 0; i < 6; i++)
         {
-            string n = (i + 1).ToString();
-            var hand = Deck<BlackjackPlayerDeckController>(ui, "Hand" + n, -500 + 400 * (i / 2) + 200 * (i % 2), -50);
+            string n = (i / 2 + 1).ToString() + (i % 2 == 0 ? "" : "b");
+            var hand = c.playerDeckInitial[i] = Deck<BlackjackPlayerDeckController>(ui, "Hand" + n, -500 + 400 * (i / 2) + 200 * (i % 2), -50);
             GameObject go = hand.gameObject;
-            hand.activeIndicator = Sprite(go, "Active", 0, 70, "active");
+            hand.activeIndicator = Sprite(go, "Active", -60, -70, ">");
             hand.betTitleLabel = Label(go, 0, -100, "BET", "BetTitle");
             hand.betLabel = Label(go, 60, -100, "", "Bet");
             hand.winLabelTitle = Label(go, 0, -100, "WIN", "WinTitle");
@@ -295,6 +297,7 @@ public static class Scenes
         bar.AddComponent<UIWidget>().width = 600;
         var barPanel = bar.AddComponent<UIPanel>();
         barPanel.width = 600;
+        barPanel.clipping = true;
         c.numbersBar = bar.AddComponent<NumbersBarController>();
         var ball = c.numbersBar.numberPrefab = Prefab("Ball");
         ball.AddComponent<UIWidget>().width = 60;

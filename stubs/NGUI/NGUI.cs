@@ -45,8 +45,9 @@ public class UITexture : UIWidget { }
 
 public class UIPanel : MonoBehaviour
 {
-    /// <summary>Widgets below this panel show only inside its area, centred on it.</summary>
     public float height = 100, width = float.PositiveInfinity;
+    /// <summary>When set, widgets below this panel show only inside its area, centred on it.</summary>
+    public bool clipping;
 }
 
 public class UIButton : MonoBehaviour
