@@ -1,7 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 public class PokerTests
 {
+    private static string[] Hand()
+    {
+        return Play.Show().Split('\n').First(l => l.StartsWith("[") && l.Split("  ").Length == 5).Split("  ").Select(c => c.Trim('[', ']', '*')).ToArray();
+    }
+
+    private static List<Card> Parse(string[] names)
+    {
+        var all = from Card.Suits s in System.Enum.GetValues(typeof(Card.Suits)) from Card.Ranks r in System.Enum.GetValues(typeof(Card.Ranks)) select new Card(s, r);
+        return names.Select(n => all.First(c => c.ImageName == n)).ToList();
+    }
+
+    [Fact]
+    public void BetsStepWrapAndDealNeedsTheBetInTheBalance()
+    {
+        Play.Open("Poker");
+        Assert.Contains("[BET -]  1000  [BET +]  WIN  0  [DEAL]", Play.Show());
+        Play.Do("click BetUp");
+        Assert.Contains("2000  [BET +]  WIN  0  [DEAL off]", Play.Show());
+        Play.Do("click BetUp", "click BetUp", "click BetUp");
+        Assert.Contains("1000  [BET +]", Play.Show());
+        Play.Do("click BetDown");
+        Assert.Contains("10000  [BET +]", Play.Show());
+    }
+
+    [Fact]
+    public void TheFirstDealTakesTheBetAndTurnsFiveDistinctCards()
+    {
+        Play.Open("Poker");
+        Play.Do("click DEAL", "wait 2");
+        Assert.Equal(0, Play.Balance);
+        string[] hand = Hand();
+        Assert.Equal(5, hand.Distinct().Count());
+        Assert.DoesNotContain("tyl", hand);
+    }
+
+    [Fact]
+    public void AClickOnACardMarksItToKeepAndASecondClickUnmarksIt()
+    {
+        Play.Open("Poker");
+        Play.Do("click DEAL", "wait 2");
+        string card = Hand()[1];
+        Play.Do("click " + card);
+        Assert.Contains("[" + card + "*]", Play.Show());
+        Play.Do("click " + card);
+        Assert.Contains("[" + card + "]", Play.Show());
+    }
+
+    [Fact]
+    public void TheSecondDealRedrawsTheUnkeptCardsAndPaysTheHand()
+    {
+        Play.Open("Poker");
+        Play.Do("click DEAL", "wait 2");
+        string[] first = Hand();
+        Play.Do("click " + first[0], "click " + first[2], "click DEAL", "wait 3");
+        string[] second = Hand();
+        Assert.Equal(new[] { first[0], first[2] }, new[] { second[0], second[2] });
+        Assert.True(new[] { 1, 3, 4 }.All(i => second[i] != first[i]));
+        string name;
+        int win = new RanksChecker().Check(Parse(second), out name) * 1000;
+        Assert.Equal(win, Play.Balance);
+        if (win > 0) Assert.Contains(name, Play.Show());
+        Assert.Equal(win, global::Parse.ParseUser.CurrentUser.Get<float>("balance"));
+        Play.Do("wait 5");
+        if (win < 1000) Assert.Contains("[DEAL off]", Play.Show());
+        else
+        {
+            Play.Do("click DEAL", "wait 2");
+            Assert.Equal(win - 1000, Play.Balance);
+            Assert.NotEqual(second, Hand());
+        }
+    }
+
     [Theory]
     [InlineData("AH KH QH JH TH", 250, "ROYAL FLUSH")]
     [InlineData("9S KS QS JS TS", 50, "STRAIGHT FLUSH")]
