@@ -85,6 +85,14 @@ public static class Host
         return sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? sprite.spriteName : go.name;
     }
 
+    /// <summary>A button's caption, with its sprite when it has both.</summary>
+    private static string Face(GameObject go)
+    {
+        string caption = Caption(go);
+        UISprite sprite = go.GetComponent<UISprite>();
+        return sprite == null || sprite.spriteName == caption || string.IsNullOrEmpty(sprite.spriteName) ? caption : caption + ":" + sprite.spriteName;
+    }
+
     /// <summary>Visible widgets (and buttons) with their screen position, top to bottom and left to right.</summary>
     private static List<Tuple<int, int, GameObject>> Visible()
     {
@@ -115,7 +123,7 @@ public static class Host
     private static string Token(GameObject go)
     {
         UIButton button = go.GetComponent<UIButton>();
-        if (button != null) return "[" + Caption(go) + (button.defaultColor != Color.white ? "*" : "") + (button.isEnabled ? "" : " off") + "]";
+        if (button != null) return "[" + Face(go) + (button.defaultColor != Color.white ? "*" : "") + (button.isEnabled ? "" : " off") + "]";
         var words = new List<string>();
         foreach (UIWidget w in go.GetComponents<UIWidget>().Where(w => w.enabled))
         {

@@ -315,7 +315,7 @@ public static class Scenes
         Obj("Table", card).AddComponent<UITable>();
         var button = c.bingoCard.buttonPrefab = Prefab("Number");
         button.AddComponent<UISprite>();
-        button.AddComponent<UIButton>().normalSprite = "Button B";
+        button.AddComponent<UIButton>().normalSprite = "Button";
         Label(button, 0, 0, "");
 
         var map = Obj("NumbersMap", ui, -150, -100);

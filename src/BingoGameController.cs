@@ -111,12 +111,12 @@ public class BingoGameController : GameBase
     #region Gameplay
 
     /// <summary>
-    /// The loop toggles the same number each pass, so the mark flips on and off every 3 seconds
-    /// until a win or generate goes false.
+    /// The CPU marks the drawn number once, then checks for its win every 3 seconds until a win or
+    /// generate goes false.
     /// </summary>
     private IEnumerator processCPUS( int i, int number ) {
+        cpus[ i ].ToggleNumber( number );
         while( generate ) {
-            cpus[ i ].ToggleNumber( number );
             yield return new WaitForSeconds( 3f );
             bool win = checkPaths( cpus[ i ].CardNumbers , generatedNumbersBitField , cpus[ i ].CardNumbersBitField );
             if( win ) {

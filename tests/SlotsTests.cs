@@ -142,6 +142,9 @@ public class SlotsTests
         Play.Do("click COLLECT", "wait 1");
         Assert.Equal(before + reward, Play.Balance);
         Assert.DoesNotContain("bonusdekiel", Play.Show());
+        Engine.Step(() => SlotsGameController.Instance.bonusGameContainer.SetActive(true));
+        Play.Do("click COLLECT", "wait 1");
+        Assert.Equal(before + reward, Play.Balance);
     }
 
     [Fact]
@@ -214,6 +217,20 @@ public class SlotsTests
         Assert.Equal("megawin", sprite(Reels.Grid("0,1=LM", "1,1=LM", "2,1=LM", "3,1=LM")));
         Assert.Equal("5ofakind", sprite(Reels.Grid("0,1=TU", "1,1=TU", "2,1=TU", "3,1=TU", "4,1=TU", "0,0=SG", "1,0=SG", "2,0=SG")));
         Assert.Equal("hugewin", sprite(Reels.Grid("0,1=TU", "1,1=TU", "2,1=TU", "3,1=TU", "4,1=TU")));
+    }
+
+    [Fact]
+    public void TheLastFreeSpinIsDealtAsAFreeSpin()
+    {
+        Play.Open("Slots");
+        var freeSpins = typeof(SlotsGameController).GetField("freeSpins", BindingFlags.Instance | BindingFlags.NonPublic);
+        for (int i = 0; i < 100; i++)
+        {
+            freeSpins.SetValue(SlotsGameController.Instance, 1);
+            Spin();
+            Assert.True(Play.Grid().SelectMany(c => c).Count(s => s.Name == SymbolMap.SCATTER) <= 2);
+            Play.Do("click COLLECT");
+        }
     }
 
     [Fact]
