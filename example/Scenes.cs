@@ -129,7 +129,7 @@ public static class Scenes
         for (int i = 0; i < rewards.Length; i++)
         {
             Label(popup, -400 + 200 * i, 0, "DAY " + (i + 1) + ": $" + rewards[i], "Day");
-            bonus.arrows[i] = Sprite(popup, "Arrow", -400 + 200 * i, -30, "arrow").gameObject;
+            bonus.arrows[i] = Sprite(popup, "Arrow", -320 + 200 * i, 0, "<").gameObject;
         }
         bonus.closeButton = Button(popup, "Close", 0, -60, bonus.CloseButtonClick, "CLOSE");
         popup.SetActive(false);

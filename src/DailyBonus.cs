@@ -37,9 +37,8 @@ public class DailyBonus : MonoBehaviour
 
 	int currentBonusId = PlayerPrefs.GetInt(Settings.BONUS_COUNT_PREF, 0);
 	int lastPlayedDay = PlayerPrefs.GetInt(Settings.BONUS_LAST_DAY_PLAYED, -1);
-	// DayOfYear restarts at 1 each January, so a login on 1 January after 31 December gives a
-	// difference that is not 1 and resets the streak.
-	int today = DateTime.Now.DayOfYear;
+	// Days counted from year 1, so 1 January follows 31 December.
+	int today = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerDay);
 
 
 	if(lastPlayedDay == -1){

@@ -79,11 +79,11 @@ namespace Parse
             return record;
         }
 
-        internal static ParseUser Load(string username, Dictionary<string, JsonElement> record)
+        internal static ParseUser LogIn(string username, Dictionary<string, JsonElement> record)
         {
             var user = new ParseUser { Username = username, Password = record["_password"].GetString(), Email = record["_email"].GetString() };
             foreach (var pair in record.Where(p => !p.Key.StartsWith("_"))) user.data[pair.Key] = pair.Value;
-            return user;
+            return CurrentUser = user;
         }
 
         internal Task Store(bool create)
@@ -107,14 +107,32 @@ namespace Parse
             var users = ParseClient.Read();
             if (!users.TryGetValue(username, out var record) || record["_password"].GetString() != password)
                 return ParseClient.Fail<ParseUser>("Invalid username/password");
-            CurrentUser = Load(username, record);
-            return Task.FromResult(CurrentUser);
+            return Task.FromResult(LogIn(username, record));
         }
 
         public static Task LogOutAsync()
         {
             CurrentUser = null;
             return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>Logs in the user tied to a Facebook account, creating it (with no fields yet) the first time.</summary>
+    public static class ParseFacebookUtils
+    {
+        public static Task<ParseUser> LogInAsync(string userId, string accessToken, DateTime expiration)
+        {
+            if (ParseClient.Offline) return ParseClient.Fail<ParseUser>("No connection");
+            if (string.IsNullOrEmpty(accessToken) || expiration < DateTime.Now) return ParseClient.Fail<ParseUser>("Invalid Facebook session");
+            string username = "facebook" + userId;
+            var users = ParseClient.Read();
+            if (!users.TryGetValue(username, out var record))
+            {
+                var user = new ParseUser { Username = username };
+                user.Store(true);
+                return Task.FromResult(user);
+            }
+            return Task.FromResult(ParseUser.LogIn(username, record));
         }
     }
 
