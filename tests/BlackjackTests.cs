@@ -131,9 +131,10 @@ public class BlackjackTests
             {
                 if (!Play.Show().Contains("[DOUBLE]")) return true;
                 float before = Play.Balance;
-                Play.Do("click DOUBLE", "wait 1");
+                Play.Do("click DOUBLE");
                 Assert.Equal(before - 100, Play.Balance);
                 Assert.Equal(200, Hand.Bet);
+                Play.Do("wait 1");
                 Assert.Equal(3, Hand.cardsGrid.GetChildList().Count);
                 Assert.DoesNotContain("[HIT]", Play.Show());
                 return false;

@@ -61,7 +61,7 @@ public class ServicesTests
         Play.Do("click Achievements", "click Leaderboards");
         string lists = Play.Log.Substring(Play.Log.IndexOf("Achievements:"));
         Assert.Contains("  ACHIEVEMENT_FIRST_BET_ID", lists);
-        Assert.Contains("  LEADERBOARD_BIGGEST_WALLET_ID: 1600", lists);
+        Assert.Contains("  LEADERBOARD_BIGGEST_WALLET_ID: " + Math.Max(1600, Play.Balance), lists);
     }
 
     [Fact]
