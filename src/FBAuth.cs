@@ -1,5 +1,6 @@
 using System;
 using Parse;
+using System.Threading.Tasks;
 using UnityEngine;
 
 public class FBAuth : Auth {
@@ -32,7 +33,7 @@ public class FBAuth : Auth {
 			return;
 		}
 
-		ParseFacebookUtils.LogInAsync(FB.UserId, FB.AccessToken, FB.AccessTokenExpiresAt).ContinueWith(delegate (System.Threading.Tasks.Task<ParseUser> t) {
+		ParseFacebookUtils.LogInAsync(FB.UserId, FB.AccessToken, FB.AccessTokenExpiresAt).ContinueWith(delegate (Task<ParseUser> t) {
 			if(t.IsFaulted || t.IsCanceled)
 			{
 				messageQueue.Enqueue(delegate() {
@@ -54,7 +55,7 @@ public class FBAuth : Auth {
 			GetServerTime((DateTime time) => {
 				SetUserData(user, time);
 
-				user.SaveAsync().ContinueWith(delegate (System.Threading.Tasks.Task t2) {
+				user.SaveAsync().ContinueWith(delegate (Task t2) {
 					if(t2.IsFaulted || t2.IsCanceled)
 					{
 						messageQueue.Enqueue(delegate() {

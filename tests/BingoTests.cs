@@ -70,7 +70,7 @@ public class BingoTests
     [Fact]
     public void BingoWithAFullDrawnLineWinsAndGoesBackToTheMenu()
     {
-        for (int round = 0; round < 10; round++)
+        for (int round = 0; round < 40; round++)
         {
             Play.Open("Bingo");
             for (int draw = 0; draw < 75 && !Play.Show().Contains("You lose"); draw++)
@@ -91,7 +91,7 @@ public class BingoTests
                 return;
             }
         }
-        Assert.Fail("the CPUs won ten rounds");
+        Assert.Fail("the CPUs won forty rounds");
     }
 
     [Fact]

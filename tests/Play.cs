@@ -34,6 +34,7 @@ public static class Play
     {
         string said = "";
         foreach (string line in lines) said = Host.Command(line);
+        Assert.DoesNotContain("Exception:", Log);
         return said;
     }
 

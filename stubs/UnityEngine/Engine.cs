@@ -21,9 +21,6 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         private static readonly FrameScheduler scheduler = new FrameScheduler();
 
-        /// <summary>Exceptions thrown by the game's scripts, logged as Unity logs them.</summary>
-        public static readonly List<string> Errors = new List<string>();
-
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
         /// <summary>Takes a template out of the scene: never found, never updated, cloned by Instantiate.</summary>
@@ -39,7 +36,7 @@ namespace UnityEngine
         {
             foreach (Transform root in roots.ToList()) Disable(root.gameObject);
             foreach (Transform root in roots.ToList()) MarkDestroyed(root.gameObject);
-            roots.Clear(); destroyQueue.Clear(); coroutines.Clear(); Errors.Clear();
+            roots.Clear(); destroyQueue.Clear(); coroutines.Clear();
             Time.now = 0; frameCount = 0;
             Social.Reset();
             Step(() => Load(scene));
@@ -192,9 +189,9 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); return null; }
         }
 
+        /// <summary>An exception in a script is logged, as Unity logs it, and the game goes on.</summary>
         internal static void Report(Exception e)
         {
-            Errors.Add(e.ToString());
             Debug.Log("Exception: " + e);
         }
 
