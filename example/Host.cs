@@ -19,6 +19,7 @@ public static class Host
             string result = Command(line.Trim());
             if (result != "") Console.WriteLine(result);
         }
+        Engine.Quit();
     }
 
     public static void Start(bool facebook)

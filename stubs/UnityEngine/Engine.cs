@@ -42,6 +42,12 @@ namespace UnityEngine
             Step(() => Load(scene));
         }
 
+        /// <summary>The player closes: every object hears OnApplicationQuit.</summary>
+        public static void Quit()
+        {
+            Step(() => { foreach (Transform t in All()) foreach (Component c in t.gameObject.components.ToList()) Call(c, "OnApplicationQuit", null); });
+        }
+
         public static void Run(double seconds)
         {
             for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--) Step(Frame);

@@ -42,8 +42,6 @@ namespace UnityEngine
             GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
             go.transform.root.gameObject.keep = true;
         }
-
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
