@@ -53,15 +53,11 @@ public class LineCheckerTests
         Assert.Equal(1, bonus.LineNumber);
     }
 
-    [Theory]
-    [InlineData(2, 5)]
-    [InlineData(3, 100)]
-    [InlineData(4, 500)]
-    [InlineData(5, 10000)]
-    public void PayingGroupPaysByCount(int count, int payback)
+    [Fact]
+    public void PayingGroupPaysByCount()
     {
         var group = new PayingGroup(Reels.S("WS"), new ReelPosition(0, 1), 0);
-        for (int i = 1; i < count; i++) group.AddPosition(new ReelPosition(i, 1));
-        Assert.Equal(payback, group.Payback);
+        var paybacks = Enumerable.Range(1, 4).Select(i => { group.AddPosition(new ReelPosition(i, 1)); return group.Payback; });
+        Assert.Equal(new[] { 5, 100, 500, 10000 }, paybacks.ToArray());
     }
 }
