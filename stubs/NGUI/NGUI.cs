@@ -90,7 +90,7 @@ public class UIButton : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public float cellWidth = 100, cellHeight = 100;
+    public float cellWidth = 100;
     /// <summary>With sorted set the children are listed by name.</summary>
     public bool sorted;
 
