@@ -34,9 +34,8 @@ namespace UnityEngine
         /// <summary>Ends whatever ran before and starts a new player with the given first scene.</summary>
         public static void Start(string scene)
         {
-            foreach (Transform root in roots.ToList()) Disable(root.gameObject);
-            foreach (Transform root in roots.ToList()) MarkDestroyed(root.gameObject);
-            roots.Clear(); destroyQueue.Clear(); coroutines.Clear();
+            End(roots.ToList());
+            destroyQueue.Clear(); coroutines.Clear();
             Time.now = 0; frameCount = 0;
             Social.Reset();
             Step(() => Load(scene));
@@ -127,13 +126,18 @@ namespace UnityEngine
 
         private static void Load(string scene)
         {
-            var old = roots.Where(r => !r.gameObject.keep).ToList();
-            foreach (Transform root in old) Disable(root.gameObject);
-            foreach (Transform root in old) { MarkDestroyed(root.gameObject); roots.Remove(root); }
+            End(roots.Where(r => !r.gameObject.keep).ToList());
             loading = true;
             try { scenes[scene](); }
             finally { loading = false; }
             foreach (Transform root in roots.ToList()) Enable(root.gameObject);
+        }
+
+        /// <summary>Ends these roots as a scene ends: every object disabled first, then destroyed.</summary>
+        private static void End(List<Transform> old)
+        {
+            foreach (Transform root in old) Disable(root.gameObject);
+            foreach (Transform root in old) { MarkDestroyed(root.gameObject); roots.Remove(root); }
         }
 
         private static void MarkDestroyed(GameObject go)
