@@ -122,6 +122,9 @@ public static class Scenes
         Button(ui, "Sign in", 100, -100, () => GPgames.Instance.Authenticate(), "Sign in");
         Button(ui, "Free coins", 300, -100, () => Advertising.Instance.playVideo(), "Free coins");
 
+        menu.fourHourBonus = Button(ui, "FourHourBonus", -100, 100, () => { ConnectionManager.Instance.CommitBonus1(); menu.fourHourBonus.SetActive(false); }, "4-HOUR BONUS", null, false).gameObject;
+        menu.twelveHourBonus = Button(ui, "TwelveHourBonus", 100, 100, () => { ConnectionManager.Instance.CommitBonus2(); menu.twelveHourBonus.SetActive(false); }, "12-HOUR BONUS", null, false).gameObject;
+
         var popup = Obj("DailyBonus", ui, 0, 200);
         var bonus = popup.AddComponent<DailyBonus>();
         int[] rewards = { 250, 500, 1000, 2000, 4000 };
@@ -164,7 +167,7 @@ public static class Scenes
         Label(c.freeSpinContainer, -50, 0, "FREE SPINS:");
         Bind(c.freeSpinContainer, 50, 0, c, "FreeSpinsText");
         c.payTableContainer = Obj("PayTable", ui, 0, -250, false);
-        Label(c.payTableContainer, 0, 0, "PAY TABLE: 2 to 5 in a row from the left pay; WILD stands in; 3+ SCATTER give free spins; 3+ BONUS open the bonus game");
+        Label(c.payTableContainer, 0, 0, "PAY TABLE: 2 to 5 in a row from the left pay; WILD stands in from the second reel on; 3+ SCATTER give free spins; 3+ BONUS open the bonus game");
 
         var bar = Obj("Bar", ui, 0, -150);
         Button(bar, "BetDown", -500, 0, c.DecreaseBet, "BET -");

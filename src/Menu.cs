@@ -4,6 +4,8 @@ using UnityEngine;
 public class Menu : MonoBehaviour
 {
 	public GameObject dailyBonus;
+	public GameObject fourHourBonus;
+	public GameObject twelveHourBonus;
 
 	private void Awake()
 	{
@@ -16,8 +18,8 @@ public class Menu : MonoBehaviour
 	{
 		ConnectionManager.Instance.Connect(
 			() => Debug.Log("Connected"),
-			() => Debug.Log("4-hour bonus ready"),
-			() => Debug.Log("12-hour bonus ready"),
+			() => fourHourBonus.SetActive(true),
+			() => twelveHourBonus.SetActive(true),
 			() => dailyBonus.SetActive(true));
 	}
 

@@ -43,25 +43,30 @@ public class AccountTests
     }
 
     [Fact]
-    public void TimedBonusesAreDueByTheServersTime()
+    public void TimedBonusesAreDueByTheServersTimeAndTakenFromTheMenu()
     {
         Play.NewPhone();
         Play.Start();
+        Assert.DoesNotContain("HOUR BONUS", Play.Show());
         Stored("bonus1", DateTime.Now.AddHours(-4).AddMinutes(-1));
         Stored("bonus2", DateTime.Now.AddHours(-12).AddMinutes(1));
         Play.Start();
-        Assert.Contains("4-hour bonus ready", Play.Log);
-        Assert.DoesNotContain("12-hour bonus ready", Play.Log);
+        Assert.Contains("[4-HOUR BONUS]", Play.Show());
+        Assert.DoesNotContain("12-HOUR BONUS", Play.Show());
         Assert.DoesNotContain("CLOSE", Play.Show());
+        Play.Do("click 4-HOUR BONUS", "wait 1");
+        Assert.DoesNotContain("4-HOUR BONUS", Play.Show());
+        Play.Start();
+        Assert.DoesNotContain("4-HOUR BONUS", Play.Show());
+        Assert.True(global::Parse.ParseUser.CurrentUser.Get<DateTime>("bonus1") > DateTime.Now.AddMinutes(-1));
 
-        Stored("bonus1", DateTime.Now.AddHours(-4).AddMinutes(1));
         Stored("bonus2", DateTime.Now.AddHours(-12).AddMinutes(-1));
         Stored("bonus3", DateTime.Now.AddDays(-1));
         Play.Start();
-        Assert.DoesNotContain("4-hour bonus ready", Play.Log);
-        Assert.Contains("12-hour bonus ready", Play.Log);
-        Assert.Contains("[CLOSE]", Play.Show());
-        Play.Do("click CLOSE", "wait 1");
+        Assert.Contains("[12-HOUR BONUS]", Play.Show());
+        Assert.DoesNotContain("4-HOUR BONUS", Play.Show());
+        Play.Do("click 12-HOUR BONUS", "click CLOSE", "wait 1");
+        Assert.True(global::Parse.ParseUser.CurrentUser.Get<DateTime>("bonus2") > DateTime.Now.AddMinutes(-1));
         Assert.True(global::Parse.ParseUser.CurrentUser.Get<DateTime>("bonus3") > DateTime.Now.AddMinutes(-1));
         Assert.Equal(1250, global::Parse.ParseUser.CurrentUser.Get<float>("balance"));
     }
