@@ -153,7 +153,7 @@ public abstract class Auth {
 			int dayDelta = dayc - dayb;
 			int yearDelta = yearc - yearb;
 
-			if(dayDelta >= 1 || yearDelta == 1)
+			if(dayDelta >= 1 || yearDelta >= 1)
 			{
 				messageQueue.Enqueue(delegate() {
 					bonus3Clb();

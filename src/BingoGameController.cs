@@ -76,6 +76,8 @@ public class BingoGameController : GameBase
     }
 
     public void BingoButton() {
+        // The round is over once generate is cleared: a second press pays or loses nothing more.
+        if( !generate ) return;
         bool win = checkPaths( bingoPlayer.CardNumbers , generatedNumbersBitField , bingoPlayer.CardNumbersBitField );
         if( win ) {
             StartCoroutine( showWin() );
@@ -98,8 +100,7 @@ public class BingoGameController : GameBase
             numbersBar.AddNumber( number );
             numbersMap.AddNumber( number );
 
-            // Each draw starts one more CPU coroutine per rival, and each keeps looping while
-            // generate is true, so several can run at once for the same CPU.
+            // Each draw starts one CPU coroutine per rival, which ends after its one check.
             for( int i = 0 ; i < cpus.Length ; ++i ) {
                 StartCoroutine( processCPUS( i , number ) );
             }
@@ -111,12 +112,12 @@ public class BingoGameController : GameBase
     #region Gameplay
 
     /// <summary>
-    /// The CPU marks the drawn number once, then checks for its win every 3 seconds until a win or
-    /// generate goes false.
+    /// The CPU marks the drawn number once, then checks for its win 3 seconds later unless generate
+    /// went false; the next draw's coroutine makes the next check.
     /// </summary>
     private IEnumerator processCPUS( int i, int number ) {
         cpus[ i ].ToggleNumber( number );
-        while( generate ) {
+        if( generate ) {
             yield return new WaitForSeconds( 3f );
             bool win = checkPaths( cpus[ i ].CardNumbers , generatedNumbersBitField , cpus[ i ].CardNumbersBitField );
             if( win ) {

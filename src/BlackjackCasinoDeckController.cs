@@ -27,6 +27,8 @@ public class BlackjackCasinoDeckController : BlackjackDeckController {
     /// </summary>
     public void DealCard( CardRandomizer randomizer, bool flipped ) {
         Card card = randomizer.NewCard( cards );
+        // A null card is skipped, as in the base DealCard.
+        if( card == null ) return;
         cards.Add( card );
         createPrefab( card , flipped );
         Points = calculatePoints();
@@ -74,7 +76,6 @@ public class BlackjackCasinoDeckController : BlackjackDeckController {
         while( !animationFinished ) {
             yield return new WaitForSeconds( Time.deltaTime );
         }
-        button.GetComponent<UIWidget>().depth--;
         button.GetComponent<UIWidget>().depth--;
     }
 }

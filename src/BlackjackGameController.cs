@@ -159,7 +159,9 @@ public class BlackjackGameController : GameBase
 					{
 						if(d.InPlay() && !d.CanInsure(Player.Instance.Balance - totalInsurance) && d.DeckIndex != index)
 						{
-							if(!d.Insured)
+							// Only a prompt still open is closed and counted; a hand that answered or was
+							// never asked is not counted again.
+							if(!d.Insured && d.insuranceContainer.activeSelf)
 							{
 								d.HideInsuranceWindow();
 								--finishedCounter;
@@ -437,8 +439,9 @@ public class BlackjackGameController : GameBase
 		if(currentDeck.Points == 21 || currentDeck.Points > 21)
 		{
 			var win = 0.0f;
+			// A doubled 21 is no natural: it pays even money on the doubled stake, as a hit to 21.
 			if(currentDeck.Points == 21)
-				win = 1.5f * currentDeck.Bet + currentDeck.Bet;
+				win = currentDeck.Bet * 2;
 
 			Player.Instance.Balance += win;
 			Player.Instance.AddPoints(currentDeck.Bet, win);

@@ -17,6 +17,8 @@ public class DailyBonus : MonoBehaviour
 	int[] bonus = new int[]{250,500,1000,2000,4000};
 
 	public void CloseButtonClick(){
+		// Off until the popup is destroyed, so a second tap pays nothing more.
+		closeButton.isEnabled = false;
 		setWin(reward);
 		StartCoroutine(destroyDelay());
 	}

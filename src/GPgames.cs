@@ -56,64 +56,57 @@ public class GPgames: MonoBehaviour {
     public void reportA1()
     {
         if (a1 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeDailyBonus, 1);
         Social.ReportProgress(firstTimeDailyBonus, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeDailyBonus, 1);
         });
     }
     public void reportA2()
     {
         if (a2 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeBet, 1);
         Social.ReportProgress(firstTimeBet, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeBet, 1);
         });
     }
     public void reportA3()
     {
         if (a3 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeDoubleGame, 1);
         Social.ReportProgress(firstTimeDoubleGame, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeDoubleGame, 1);
         });
     }
     public void reportA4()
     {
         if (a4 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeInWallet10000, 1);
         Social.ReportProgress(firstTimeInWallet10000, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeInWallet10000, 1);
         });
     }
     public void reportA5()
     {
         if (a5 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeInWallet100000, 1);
         Social.ReportProgress(firstTimeInWallet100000, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeInWallet100000, 1);
         });
     }
     public void reportA6()
     {
         if (a6 > -1) { return; };
-        PlayerPrefs.SetInt(firstTimeInWallet1000000, 1);
         Social.ReportProgress(firstTimeInWallet1000000, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(firstTimeInWallet1000000, 1);
         });
     }
     public void reportA7()
     {
         if (a7 > -1) { return; };
-        PlayerPrefs.SetInt(maximumBet, 1);
         Social.ReportProgress(maximumBet, 100.0, (bool success) =>
         {
-
+            if (success) PlayerPrefs.SetInt(maximumBet, 1);
         });
     }
 
@@ -153,13 +146,14 @@ public class GPgames: MonoBehaviour {
         {
             return;
         }
-        PlayerPrefs.SetInt("PreviousWin", winInt);
         long winLong = Convert.ToInt64(winInt);
         if (Social.localUser.authenticated == true)
         {
+            // Kept as the last win only once the leaderboard has it, so one reported signed out
+            // is sent after sign-in.
             Social.ReportScore(winLong, biggestWin, (bool success) =>
             {
-
+                if (success) PlayerPrefs.SetInt("PreviousWin", winInt);
             });
         }
     }
@@ -185,13 +179,12 @@ public class GPgames: MonoBehaviour {
             {
                 return;
             }
-            PlayerPrefs.SetFloat("PreviousWallet", wallet);
             long walletLong = Convert.ToInt64(wallet);
             if (Social.localUser.authenticated == true)
             {
                 Social.ReportScore(walletLong, biggestWallet, (bool success) =>
                 {
-
+                    if (success) PlayerPrefs.SetFloat("PreviousWallet", wallet);
                 });
             }
         }

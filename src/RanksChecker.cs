@@ -47,10 +47,10 @@ public class RanksChecker
 			// straight
 			for(i = 0; i < d.Count - 1; ++i)
 			{
-				// A gap larger than one or a repeated rank breaks the run; an ace is only treated
-				// as high here.
+				// A gap larger than one or a repeated rank breaks the run; an ace also runs low,
+				// before a five (A 5 4 3 2).
 				if(
-					(d[i + 1].Rank < d[i].Rank - 1) || 
+					(d[i + 1].Rank < d[i].Rank - 1 && !(i == 0 && d[0].Rank == Card.Ranks.ACE && d[1].Rank == Card.Ranks.FIVE)) || 
 					(d[i + 1].Rank == d[i].Rank )
 					) break;
 			}
@@ -104,7 +104,7 @@ public class RanksChecker
 		for(i = 0; i < d.Count - 1; ++i)
 		{
 			if(
-				(d[i + 1].Rank < d[i].Rank - 1) || 
+				(d[i + 1].Rank < d[i].Rank - 1 && !(i == 0 && d[0].Rank == Card.Ranks.ACE && d[1].Rank == Card.Ranks.FIVE)) || 
 				(d[i + 1].Rank == d[i].Rank )
 				) break;
 		}

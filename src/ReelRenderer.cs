@@ -177,10 +177,10 @@ public class ReelRenderer : MonoBehaviour
                         // Shifts the column by this amount so the bottom sprite sits exactly in
                         // the hidden buffer row and the rows align.
                         var stopDelta = (lowerY - localQueue.Peek().transform.localPosition.y) + (localQueue.Peek().height / 2f);
+                        SoundManager.Instance.playSpinStopSound();
                         foreach (UISprite sprite in localQueue)
                         {
                             var newY = sprite.transform.localPosition;
-                            SoundManager.Instance.playSpinStopSound();
                             sprite.transform.localPosition = new Vector3(newY.x, newY.y + stopDelta, newY.z);
                         }
                     }
@@ -274,16 +274,13 @@ public class ReelRenderer : MonoBehaviour
         {
             var bonusGroup = result.BonusPosition;
             bonusLine = drawLine(LinePaths.GetLine(bonusGroup.LineNumber), spriteSize, LinePaths.GetLineColor(bonusGroup.LineNumber));
-            // Each position is added five times, so the animation coroutine is started five times
-            // on the same tile.
-            for (int i = 0; i < 5; i++)
-                foreach (var pos in bonusGroup.ReelPositions)
-                {
-                    var it = symbols[pos.Column].GetEnumerator();
-                    for (int j = 0; j < 3 - pos.Row; j++)
-                        it.MoveNext();
-                    bonusList.Add(it.Current.gameObject.GetComponent<TileAnim>());
-                }
+            foreach (var pos in bonusGroup.ReelPositions)
+            {
+                var it = symbols[pos.Column].GetEnumerator();
+                for (int j = 0; j < 3 - pos.Row; j++)
+                    it.MoveNext();
+                bonusList.Add(it.Current.gameObject.GetComponent<TileAnim>());
+            }
         }
         while( waitTime != 0)
         {
@@ -336,14 +333,13 @@ public class ReelRenderer : MonoBehaviour
 
                 var lines = drawLine(LinePaths.GetLine(group.LineNumber), spriteSize, LinePaths.GetLineColor(group.LineNumber));
 
-                for (int i = 0; i < 5; i++)
-                    foreach (var pos in group.ReelPositions)
-                    {
-                        var it = symbols[pos.Column].GetEnumerator();
-                        for (int j = 0; j < 3 - pos.Row; j++)
-                            it.MoveNext();
-                        winList.Add(it.Current.gameObject.GetComponent<TileAnim>());
-                    }
+                foreach (var pos in group.ReelPositions)
+                {
+                    var it = symbols[pos.Column].GetEnumerator();
+                    for (int j = 0; j < 3 - pos.Row; j++)
+                        it.MoveNext();
+                    winList.Add(it.Current.gameObject.GetComponent<TileAnim>());
+                }
 
                 for (int i = 0; i < 3; i++)
                 {

@@ -231,10 +231,12 @@ public class SlotsGameController : GameBase
         }
 
         // While auto-spinning, the spin button shows "cancelauto". Pressing it zeroes autoSpins,
-        // so the autoSpin loop ends at its next check and no manual spin starts.
+        // so the autoSpin loop ends at its next check and no manual spin starts; the button stays
+        // off until the loop has ended and turns it back on.
         if (this.autoSpins > 0)
         {
             this.autoSpins = 0;
+            this.spinButton.isEnabled = false;
             return;
         }
 

@@ -85,6 +85,8 @@ public class BingoTests
                 if (Play.Show().Contains("You lose")) break;
                 Assert.Contains("You win", Play.Show());
                 Assert.Equal(balance + 1000, Play.Balance);
+                Play.Do("click BINGO");
+                Assert.Equal(balance + 1000, Play.Balance);
                 Play.Do("wait 3.5");
                 Assert.Contains("[Slots]", Play.Show());
                 Assert.Equal(balance + 1000, global::Parse.ParseUser.CurrentUser.Get<float>("balance"));
@@ -109,6 +111,9 @@ public class BingoTests
     {
         Play.Open("Bingo");
         Play.Do("wait 10");
+        // Three draws so far: each CPU check ends after its one look, so at most two draws' are left.
+        var running = (ICollection)typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+        Assert.InRange(running.Count, 1, 9);
         foreach (object cpu in (System.Array)typeof(BingoGameController).GetField("cpus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game))
         {
             var marks = (BitArray)cpu.GetType().GetProperty("CardNumbersBitField").GetValue(cpu);

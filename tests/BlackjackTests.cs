@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ public class BlackjackTests
     private static BlackjackCasinoDeckController Dealer { get { return Game.casinoDeck; } }
     private static bool Asked { get { return Play.Show().Contains("INSURE?"); } }
 
-    private class Outcome { public float Start, End, Insurance; public int Player, PlayerCards, DealerPoints, DealerCards, Win; }
+    private class Outcome { public float Start, End, Insurance; public int Player, PlayerCards, DealerPoints, DealerCards, DealerDepths, Win; }
 
     /// <summary>A table with 100 bet on the first hand.</summary>
     private static void Table()
@@ -36,6 +37,7 @@ public class BlackjackTests
             if (Play.Do("click STAND") != "") Play.Do("wait 0.1");
         o.DealerPoints = Dealer.Points;
         o.DealerCards = Dealer.cardsGrid.GetChildList().Count;
+        o.DealerDepths = Dealer.cardsGrid.GetChildList().Select(c => c.GetComponent<UIWidget>().depth).Distinct().Count();
         o.Win = int.Parse(Hand.winLabel.text.Substring(1));
         Play.Do("wait 5");
         o.End = Play.Balance;
@@ -111,6 +113,7 @@ public class BlackjackTests
                 expected = o.Player > o.DealerPoints || o.DealerPoints > 21 ? 200 : o.Player == o.DealerPoints ? 100 : 0;
             }
             Assert.Equal(expected, o.Win);
+            Assert.Equal(1, o.DealerDepths);
             float insurance = o.Insurance == 0 ? 0 : dealerBlackjack ? 2 * o.Insurance : -o.Insurance;
             Assert.Equal(o.Start - 100 + expected + insurance, o.End);
             insuredBlackjack |= o.Insurance > 0 && dealerBlackjack;
@@ -122,11 +125,13 @@ public class BlackjackTests
     }
 
     [Fact]
-    public void DoubleTakesASecondStakeAndDealsOneCard()
+    public void DoubleTakesASecondStakeAndDealsOneCardAndA21PaysEvenMoney()
     {
         Table();
-        for (int round = 0; round < 20; round++)
+        for (int round = 0; round < 300; round++)
         {
+            bool twentyOne = false;
+            Play.Do("click Minus1", "click Plus1");
             Outcome o = Round(false, () =>
             {
                 if (!Play.Show().Contains("[DOUBLE]")) return true;
@@ -137,11 +142,41 @@ public class BlackjackTests
                 Play.Do("wait 1");
                 Assert.Equal(3, Hand.cardsGrid.GetChildList().Count);
                 Assert.DoesNotContain("[HIT]", Play.Show());
+                if (Hand.Points == 21) Assert.Equal("$400", Hand.winLabel.text);
+                twentyOne = Hand.Points == 21;
                 return false;
             });
-            if (o == null) return;
+            if (twentyOne) return;
+            Play.Do("wait 8");
+            if (Play.Balance < 500) Player.Instance.Balance = 1000;
         }
-        Assert.Fail("double was never offered");
+        Assert.Fail("no doubled hand reached 21 in 300 rounds");
+    }
+
+    [Fact]
+    public void AnAnsweredInsurancePromptIsNotClosedAgainWhileAnotherIsOpen()
+    {
+        Play.Open("Blackjack");
+        Play.Do("click Plus1", "click Plus1", "click Plus2", "click Plus3");
+        for (int round = 0; round < 300; round++)
+        {
+            // 60 is left after the bets: each hand may insure, but once hand 2 takes 25 the 50 that
+            // hand 1 would need no longer fits, while hand 3's 25 still does.
+            Player.Instance.Balance = 260;
+            Play.Do("click Minus3", "click Plus3", "click DEAL", "wait 5");
+            if (Asked)
+            {
+                Play.Do("click No1", "wait 0.5", "click Yes2", "wait 4");
+                Assert.Contains("INSURE?", Play.Show());
+                Assert.Contains("[tyl]", Play.Show());
+                Assert.DoesNotContain("[HIT]", Play.Show());
+                Play.Do("click No3", "wait 3");
+                Assert.DoesNotContain("INSURE?", Play.Show());
+                return;
+            }
+            for (int i = 0; i < 30 && !Play.Show().Contains("[DEAL"); i++) Play.Do("click STAND", "wait 1");
+        }
+        Assert.Fail("the dealer showed no ace in 300 rounds");
     }
 
     [Fact]

@@ -87,7 +87,9 @@ public class PokerTests
     [InlineData("5H 5C 9D 9S KH", 2, "TWO PAIRS")]
     [InlineData("JH JC 2D 9S 4H", 1, "JACKS OR BETTER")]
     [InlineData("TH TC 2D 9S 4H", 0, "")]
-    [InlineData("AH 2C 3D 4S 5H", 0, "")]
+    [InlineData("AH 2C 3D 4S 5H", 4, "STRAIGHT")]
+    [InlineData("5S 4S 3S 2S AS", 50, "STRAIGHT FLUSH")]
+    [InlineData("KH AC 2D 3S 4H", 0, "")]
     public void RanksCheckerPaysEachHand(string hand, int multiplier, string name)
     {
         string win;

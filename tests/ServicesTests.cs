@@ -69,8 +69,9 @@ public class ServicesTests
     {
         Play.NewPhone();
         Play.Start();
-        Play.Do("click Sign in");
         GPgames games = GPgames.Instance;
+        games.reportA2();
+        Play.Do("click Sign in");
         games.reportBiggestWallet(9999);
         Assert.DoesNotContain("Achievement unlocked", Play.Log);
         games.reportBiggestWallet(1000000);
@@ -86,7 +87,9 @@ public class ServicesTests
         Play.Do("click Sign in");
         GPgames.Instance.reportBiggestWallet(1000000);
         GPgames.Instance.reportA7();
-        Assert.Equal(0, Count("Achievement unlocked"));
+        GPgames.Instance.reportA2();
+        Assert.Equal(1, Count("Achievement unlocked: ACHIEVEMENT_FIRST_BET_ID"));
+        Assert.Equal(1, Count("Achievement unlocked"));
     }
 
     [Fact]
@@ -96,6 +99,7 @@ public class ServicesTests
         Play.Start();
         GPgames games = GPgames.Instance;
         games.reportBiggestWin(500);
+        games.reportBiggestWallet(1500);
         Assert.Equal(0, Count("Score"));
         Play.Do("click Sign in");
         games.reportBiggestWin(99);
@@ -108,6 +112,7 @@ public class ServicesTests
         games.reportHighestLevel(3);
         string[] scores = Play.Log.Split('\n').Where(l => l.StartsWith("Score")).Select(l => l.Trim()).ToArray();
         Assert.Equal(new[] {
+            "Score 500 reported to LEADERBOARD_BIGGEST_WIN_ID",
             "Score 600 reported to LEADERBOARD_BIGGEST_WIN_ID",
             "Score 1500 reported to LEADERBOARD_BIGGEST_WALLET_ID",
             "Score 3 reported to LEADERBOARD_HIGHEST_LEVEL_ID" }, scores);

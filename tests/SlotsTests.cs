@@ -96,7 +96,11 @@ public class SlotsTests
         Assert.Contains("[AUTOSPINS]", Play.Show());
         Assert.Contains("Interstitial", Play.Log);
 
-        Play.Do("pick AutoSpin 50", "wait 3", "click cancelauto", "wait 15", "click COLLECT", "wait 3");
+        Play.Do("pick AutoSpin 50", "wait 3", "click cancelauto");
+        float balance = Play.Balance;
+        Assert.Equal("Spin is disabled", Play.Do("click Spin"));
+        Assert.Equal(balance, Play.Balance);
+        Play.Do("wait 15", "click COLLECT", "wait 3");
         Assert.Contains("[spinOn]", Play.Show());
         Assert.Contains("[AUTOSPINS]", Play.Show());
     }
