@@ -132,7 +132,7 @@ public class BlackjackTests
         {
             bool twentyOne = false;
             Play.Do("click Minus1", "click Plus1");
-            Outcome o = Round(false, () =>
+            Round(false, () =>
             {
                 if (!Play.Show().Contains("[DOUBLE]")) return true;
                 float before = Play.Balance;
