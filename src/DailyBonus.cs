@@ -31,7 +31,7 @@ public class DailyBonus : MonoBehaviour
 	
 	void OnEnable(){
 		if(GPgames.Instance != null){
-			GPgames.Instance.reportA1();
+			GPgames.Instance.reportFirstDailyBonus();
 		}
 	foreach(GameObject arrow in arrows){
 		NGUITools.SetActive(arrow,false);

@@ -17,13 +17,13 @@ public class GPgames: MonoBehaviour {
     private static readonly string firstTimeInWallet1000000 = "ACHIEVEMENT_WALLET_1000000_ID";
     private static readonly string maximumBet = "ACHIEVEMENT_MAXIMUM_BET_ID";
 
-    private int a1;
-    private int a2;
-    private int a3;
-    private int a4;
-    private int a5;
-    private int a6;
-    private int a7;
+    private int firstTimeDailyBonusReported;
+    private int firstTimeBetReported;
+    private int firstTimeDoubleGameReported;
+    private int firstTimeInWallet10000Reported;
+    private int firstTimeInWallet100000Reported;
+    private int firstTimeInWallet1000000Reported;
+    private int maximumBetReported;
 
     static private GPgames instance = null;
 
@@ -43,67 +43,67 @@ public class GPgames: MonoBehaviour {
     {
         GooglePlayGames.PlayGamesPlatform.Activate();
 
-        a1 = PlayerPrefs.GetInt(firstTimeDailyBonus, -1);
-        a2 = PlayerPrefs.GetInt(firstTimeBet, -1);
-        a3 = PlayerPrefs.GetInt(firstTimeDoubleGame, -1);
-        a4 = PlayerPrefs.GetInt(firstTimeInWallet10000, -1);
-        a5 = PlayerPrefs.GetInt(firstTimeInWallet100000, -1);
-        a6 = PlayerPrefs.GetInt(firstTimeInWallet1000000, -1);
-        a7 = PlayerPrefs.GetInt(maximumBet, -1);
+        firstTimeDailyBonusReported = PlayerPrefs.GetInt(firstTimeDailyBonus, -1);
+        firstTimeBetReported = PlayerPrefs.GetInt(firstTimeBet, -1);
+        firstTimeDoubleGameReported = PlayerPrefs.GetInt(firstTimeDoubleGame, -1);
+        firstTimeInWallet10000Reported = PlayerPrefs.GetInt(firstTimeInWallet10000, -1);
+        firstTimeInWallet100000Reported = PlayerPrefs.GetInt(firstTimeInWallet100000, -1);
+        firstTimeInWallet1000000Reported = PlayerPrefs.GetInt(firstTimeInWallet1000000, -1);
+        maximumBetReported = PlayerPrefs.GetInt(maximumBet, -1);
 
     }
 
-    public void reportA1()
+    public void reportFirstDailyBonus()
     {
-        if (a1 > -1) { return; };
+        if (firstTimeDailyBonusReported > -1) { return; };
         Social.ReportProgress(firstTimeDailyBonus, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeDailyBonus, 1);
         });
     }
-    public void reportA2()
+    public void reportFirstBet()
     {
-        if (a2 > -1) { return; };
+        if (firstTimeBetReported > -1) { return; };
         Social.ReportProgress(firstTimeBet, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeBet, 1);
         });
     }
-    public void reportA3()
+    public void reportFirstDoubleGame()
     {
-        if (a3 > -1) { return; };
+        if (firstTimeDoubleGameReported > -1) { return; };
         Social.ReportProgress(firstTimeDoubleGame, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeDoubleGame, 1);
         });
     }
-    public void reportA4()
+    public void reportWallet10000()
     {
-        if (a4 > -1) { return; };
+        if (firstTimeInWallet10000Reported > -1) { return; };
         Social.ReportProgress(firstTimeInWallet10000, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeInWallet10000, 1);
         });
     }
-    public void reportA5()
+    public void reportWallet100000()
     {
-        if (a5 > -1) { return; };
+        if (firstTimeInWallet100000Reported > -1) { return; };
         Social.ReportProgress(firstTimeInWallet100000, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeInWallet100000, 1);
         });
     }
-    public void reportA6()
+    public void reportWallet1000000()
     {
-        if (a6 > -1) { return; };
+        if (firstTimeInWallet1000000Reported > -1) { return; };
         Social.ReportProgress(firstTimeInWallet1000000, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(firstTimeInWallet1000000, 1);
         });
     }
-    public void reportA7()
+    public void reportMaximumBet()
     {
-        if (a7 > -1) { return; };
+        if (maximumBetReported > -1) { return; };
         Social.ReportProgress(maximumBet, 100.0, (bool success) =>
         {
             if (success) PlayerPrefs.SetInt(maximumBet, 1);
@@ -162,15 +162,15 @@ public class GPgames: MonoBehaviour {
     {
         if (wallet >= 1000000)
         {
-            reportA6();
+            reportWallet1000000();
         }
         if (wallet >= 100000)
         {
-            reportA5();
+            reportWallet100000();
         }
         if (wallet >= 10000)
         {
-            reportA4();
+            reportWallet10000();
         }
         if (wallet >= 1500)
         {

@@ -248,7 +248,7 @@ public class SlotsGameController : GameBase
 
         if (GPgames.Instance != null)
         {
-            GPgames.Instance.reportA3();
+            GPgames.Instance.reportFirstDoubleGame();
         }
 
         hideSprites();
@@ -407,7 +407,7 @@ public class SlotsGameController : GameBase
     {
         if (GPgames.Instance != null)
         {
-            GPgames.Instance.reportA2();
+            GPgames.Instance.reportFirstBet();
         }
 
         hideSprites();
@@ -418,7 +418,7 @@ public class SlotsGameController : GameBase
 
         if (bet == bets[bets.Length - 1] && GPgames.Instance != null)
         {
-            GPgames.Instance.reportA7();
+            GPgames.Instance.reportMaximumBet();
         }
 
 

@@ -70,24 +70,24 @@ public class ServicesTests
         Play.NewPhone();
         Play.Start();
         GPgames games = GPgames.Instance;
-        games.reportA2();
+        games.reportFirstBet();
         Play.Do("click Sign in");
         games.reportBiggestWallet(9999);
         Assert.DoesNotContain("Achievement unlocked", Play.Log);
         games.reportBiggestWallet(1000000);
         foreach (string id in new[] { "WALLET_10000", "WALLET_100000", "WALLET_1000000" })
             Assert.Contains("Achievement unlocked: ACHIEVEMENT_" + id + "_ID", Play.Log);
-        games.reportA1();
-        games.reportA3();
-        games.reportA7();
+        games.reportFirstDailyBonus();
+        games.reportFirstDoubleGame();
+        games.reportMaximumBet();
         Assert.Equal(6, Count("Achievement unlocked"));
         Assert.Equal(1, PlayerPrefs.GetInt("ACHIEVEMENT_MAXIMUM_BET_ID", -1));
 
         Play.Start();
         Play.Do("click Sign in");
         GPgames.Instance.reportBiggestWallet(1000000);
-        GPgames.Instance.reportA7();
-        GPgames.Instance.reportA2();
+        GPgames.Instance.reportMaximumBet();
+        GPgames.Instance.reportFirstBet();
         Assert.Equal(1, Count("Achievement unlocked: ACHIEVEMENT_FIRST_BET_ID"));
         Assert.Equal(1, Count("Achievement unlocked"));
     }
