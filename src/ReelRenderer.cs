@@ -1,4 +1,3 @@
-using SymbolAnimation = TileAnim;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,7 +91,7 @@ public class ReelRenderer : MonoBehaviour
                 newSymbol.transform.localScale = Vector3.one;
                 newSymbol.transform.localPosition = new Vector3(reelX, spriteY, reelArea.transform.position.z);
                 newSymbol.width = (int)spriteSize; newSymbol.height = (int)spriteSize;
-                newSymbol.spriteName = SymbolMap.GerRandomSymbol().ImageFile;
+                newSymbol.spriteName = SymbolMap.GetRandomSymbol().ImageFile;
                 spriteY += spriteSize;
             }
             reelX += spriteSize + spaceBetween;
@@ -162,7 +161,7 @@ public class ReelRenderer : MonoBehaviour
                         // random symbol.
                         if (turns[i] < REEL_TURNS - 3 || turns[i] == REEL_TURNS)
                         {
-                            localQueue.Peek().spriteName = SymbolMap.GerRandomSymbol().ImageFile;
+                            localQueue.Peek().spriteName = SymbolMap.GetRandomSymbol().ImageFile;
                         }
                         else
                         {
@@ -220,9 +219,9 @@ public class ReelRenderer : MonoBehaviour
         StartCoroutine(showWins(result));
     }
 
-    public void removeAnimations(List<SymbolAnimation> anims, AnimType type)
+    public void removeAnimations(List<TileAnim> anims, AnimType type)
     {
-        foreach (SymbolAnimation ani in anims)
+        foreach (TileAnim ani in anims)
         {
             if (type == AnimType.scatter)
             {

@@ -140,7 +140,7 @@ public static class SymbolMap
         return map[index][symbol].Revenue;
     }
 
-    public static Symbol GerRandomSymbol()
+    public static Symbol GetRandomSymbol()
     {
         return symbols[gen.GetInt(0, symbols.Length - 1)];
     }
