@@ -50,12 +50,12 @@ public abstract class BlackjackDeckController : MonoBehaviour {
         scoreTitleLabel.gameObject.SetActive( false );
         cardsGrid.GetChildList().Clear();
 
-        List<GameObject> childs = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
         foreach( Transform child in cardsGrid.transform ) {
-            childs.Add( child.gameObject );
+            children.Add( child.gameObject );
         }
 
-        childs.ForEach( child => Object.Destroy( child ) );
+        children.ForEach( child => Object.Destroy( child ) );
     }
 
 

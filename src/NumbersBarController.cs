@@ -25,9 +25,9 @@ public class NumbersBarController : MonoBehaviour {
         newNumber.transform.localScale = Vector3.one;
 
         int panelWidth = this.GetComponent<UIWidget>().width;
-        int panelHeigh = this.GetComponent<UIWidget>().height;
+        int panelHeight = this.GetComponent<UIWidget>().height;
 
-        newNumber.GetComponent<UIWidget>().height = panelHeigh;
+        newNumber.GetComponent<UIWidget>().height = panelHeight;
 
         UILabel numberLabel = newNumber.transform.FindChild( "Number" ).GetComponent<UILabel>();
         numberLabel.text = number.ToString();
@@ -64,11 +64,11 @@ public class NumbersBarController : MonoBehaviour {
     /// the list being walked.
     /// </summary>
     public void CleanUp() {
-        List<GameObject> childs = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
         foreach( Transform child in this.transform ) {
-            childs.Add( child.gameObject );
+            children.Add( child.gameObject );
         }
 
-        childs.ForEach( child => Object.Destroy( child ) );
+        children.ForEach( child => Object.Destroy( child ) );
     }
 }

@@ -38,12 +38,12 @@ public class NumbersMapController : MonoBehaviour {
     public void CleanUp() {
         UITable table = this.transform.FindChild("Table").GetComponent<UITable>();
 
-        List<GameObject> childs = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
         foreach( Transform child in table.transform ) {
-            childs.Add( child.gameObject );
+            children.Add( child.gameObject );
         }
 
-        childs.ForEach( child => Object.Destroy( child ) );
+        children.ForEach( child => Object.Destroy( child ) );
     }
 
     public void AddNumber(int number) {
@@ -53,8 +53,8 @@ public class NumbersMapController : MonoBehaviour {
         int row = (int)Mathf.Ceil( number / 15f );
         int column = number - (row - 1) * 15;
         int index = (column - 1) * 5 + row - 1;
-        Transform transform = table.GetChildList()[index];
+        Transform cell = table.GetChildList()[index];
         // Set red
-        transform.transform.FindChild("Background").GetComponent<UISprite>().color = Color.red;
+        cell.FindChild("Background").GetComponent<UISprite>().color = Color.red;
     }
 }

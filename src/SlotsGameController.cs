@@ -288,16 +288,16 @@ public class SlotsGameController : GameBase
 
     public void OnAutoSpinValueChange()
     {
-        int tmp = 0;
+        int spins = 0;
 
         UIPopupList popUpList = this.autoSpinButton.gameObject.GetComponent<UIPopupList>();
 
-        // A value that is not a number leaves tmp at 0, so no auto-spin starts.
-        Int32.TryParse(popUpList.value, out tmp);
+        // A value that is not a number leaves spins at 0, so no auto-spin starts.
+        Int32.TryParse(popUpList.value, out spins);
 
-        this.autoSpins = tmp;
+        this.autoSpins = spins;
 
-        if (tmp > 0)
+        if (spins > 0)
         {
             StartCoroutine(autoSpin());
         }

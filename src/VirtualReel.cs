@@ -229,11 +229,11 @@ public class VirtualReel
 
         List<List<Symbol>> reel = new List<List<Symbol>>();
 
-        int stuffToSkip = SymbolMap.GetMap(0).Keys.ToList().Count;
+        int wallSymbolCount = SymbolMap.GetMap(0).Keys.ToList().Count;
 
-        stuffToSkip -= 4;
+        wallSymbolCount -= 4;
 
-        Symbol random = SymbolMap.GetMap(0).Keys.ToList()[gen.GetInt() % stuffToSkip];
+        Symbol random = SymbolMap.GetMap(0).Keys.ToList()[gen.GetInt() % wallSymbolCount];
 
         for (int index = 0; index < vReel.Count; index++)
         {
