@@ -167,7 +167,7 @@ public class BingoGameController : GameBase
             // Now we generate all new list with random numbers
             var list = gen.GetListWithNoRepetition( 5 , i * 15 + 1 , i * 15 + 15 );
             for( int j = 0 ; j < res.GetLength( 1 ) ; ++j ) {
-                res[ i , j ] = (int)list[ j ];
+                res[ i , j ] = list[ j ];
             }
         }
         // 0 is the lack of number 

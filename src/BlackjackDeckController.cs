@@ -13,7 +13,7 @@ public abstract class BlackjackDeckController : MonoBehaviour {
     /// <summary>
     /// Aces have no entry here; calculatePoints scores them separately as 1 or 11.
     /// </summary>
-    static protected Dictionary<Card.Ranks , int> cardsScores = new Dictionary<global::Card.Ranks , int>() {
+    static protected Dictionary<Card.Ranks , int> cardsScores = new Dictionary<Card.Ranks , int>() {
         { Card.Ranks.TWO , 2 },
         { Card.Ranks.THREE , 3 },
         { Card.Ranks.FOUR , 4 },

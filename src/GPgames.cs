@@ -146,12 +146,11 @@ public class GPgames: MonoBehaviour {
         {
             return;
         }
-        long winLong = Convert.ToInt64(winInt);
         if (Social.localUser.authenticated == true)
         {
             // Kept as the last win only once the leaderboard has it, so one reported signed out
             // is sent after sign-in.
-            Social.ReportScore(winLong, biggestWin, (bool success) =>
+            Social.ReportScore(winInt, biggestWin, (bool success) =>
             {
                 if (success) PlayerPrefs.SetInt("PreviousWin", winInt);
             });
@@ -194,10 +193,9 @@ public class GPgames: MonoBehaviour {
     {
         if (lvl >= 3)
         {
-            long lvlLong = Convert.ToInt64(lvl);
             if (Social.localUser.authenticated == true)
             {
-                Social.ReportScore(lvlLong, highestLevel, (bool success) =>
+                Social.ReportScore(lvl, highestLevel, (bool success) =>
                 {
 
                 });

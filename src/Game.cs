@@ -37,6 +37,6 @@ public class Game : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
 
-        Application.LoadLevel("Menu");
+        Application.LoadLevel(Settings.MENU_SCENE);
     }
 }

@@ -34,10 +34,10 @@ public static class LinePaths
         new Color((float)193/255, (float)135/255, (float)232/255),
         new Color((float)28/255, (float)102/255, (float)35/255),
         new Color((float)244/255, (float)94/255, (float)54/255),
-        new Color((float)1f, (float)56/255, (float)100/255),
+        new Color(1f, (float)56/255, (float)100/255),
         new Color((float)132/255, (float)220/255, (float)198/255),
-        new Color((float)1f, (float)232/255, (float)0/255),
-        new Color((float)0/255, (float)1f, (float)132/255)
+        new Color(1f, (float)232/255, (float)0/255),
+        new Color((float)0/255, 1f, (float)132/255)
     };
     /// <summary>
     /// Each path lists one ReelPosition per column, left to right, with Column 0..4 and Row 0..2

@@ -89,7 +89,7 @@ public class PokerGameController : GameBase
 		// The payout is added and committed even when it is zero, so every hand reaches the cloud
 		// save.
 		Player.Instance.Balance += Win;
-		Player.Instance.AddPoints(bet, (float)Win);
+		Player.Instance.AddPoints(bet, Win);
 		Player.Instance.CommitToCloud();
 		
 		if(Win > 0)

@@ -321,7 +321,7 @@ public class VirtualReel
 
         foreach (KeyValuePair<Symbol, int> kvp in tester)
         {
-            float f = ((float)kvp.Value / (float)sum) * 100;
+            float f = ((float)kvp.Value / sum) * 100;
             Debug.Log(kvp.Key.Name + " " + kvp.Value + " " + f + "%");
         }
     }
