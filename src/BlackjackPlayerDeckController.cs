@@ -77,7 +77,7 @@ public class BlackjackPlayerDeckController : BlackjackDeckController
 			if(OnBetChange != null)
 				OnBetChange.Invoke(Bet, DeckIndex);
 			// A hand joins the round only with a nonzero bet.
-			inPlay = bet > 0 ? true : false;
+			inPlay = bet > 0;
 		}));
 
 		decreaseButton.onClick.Add(new EventDelegate( () => {
@@ -87,7 +87,7 @@ public class BlackjackPlayerDeckController : BlackjackDeckController
 			Bet = bets[betIndex];
 			if(OnBetChange != null)
 				OnBetChange.Invoke(Bet, DeckIndex);
-			inPlay = bet > 0 ? true : false;
+			inPlay = bet > 0;
 		}));
 
 		insuranceYes.onClick.Add(new EventDelegate( () => {
@@ -121,7 +121,7 @@ public class BlackjackPlayerDeckController : BlackjackDeckController
 
 		// bet is kept across rounds, so a hand that bet stays in play and the controller's totals
 		// are refreshed.
-		inPlay = bet > 0 ? true : false;
+		inPlay = bet > 0;
 		if(OnBetChange != null)
 			OnBetChange.Invoke(Bet, DeckIndex);
 
@@ -181,12 +181,10 @@ public class BlackjackPlayerDeckController : BlackjackDeckController
 
 		if(OnInsuranceChange != null)
 		{
-			var insurance = 0.0f;
 			if(Insured)
 			{
 				// Insurance is half the bet, e.g. bet 100 gives 50.
-				insurance = Bet / 2f;
-				Insurance = insurance;
+				Insurance = Bet / 2f;
 			}
 			OnInsuranceChange.Invoke(Insurance, DeckIndex);
 		}

@@ -42,8 +42,6 @@ public class RanksChecker
 			}
 			
 			
-			r = d[0].Rank;
-			
 			// straight
 			for(i = 0; i < d.Count - 1; ++i)
 			{
@@ -97,8 +95,6 @@ public class RanksChecker
 			win = "FLUSH";
 			return 6;
 		}
-		
-		r = d[0].Rank;
 		
 		// check straight
 		for(i = 0; i < d.Count - 1; ++i)

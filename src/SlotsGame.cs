@@ -22,7 +22,7 @@ public class SlotsGame
         // When the roll hits the top value of 1000, the grid comes from GetWall instead of the
         // normal GetReel.
         int realWallChange = new RandomGenerator().GetInt(1, 1000);
-        List<List<Symbol>> realReel = new List<List<Symbol>>();
+        List<List<Symbol>> realReel;
         if (realWallChange == 1000)
         {
             realReel = virtualReel.GetWall();

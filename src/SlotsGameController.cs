@@ -186,7 +186,7 @@ public class SlotsGameController : GameBase
         // The bet is locked during free spins because their payout scales with the current bet
         // while charging nothing. Stepping past the top wraps to the bottom: index 7 (10000) goes
         // to 0 (25).
-        betIndex = ++betIndex % bets.Length;
+        betIndex = (betIndex + 1) % bets.Length;
         bet = bets[betIndex];
         disableButtonNoFunds();
     }
@@ -198,7 +198,7 @@ public class SlotsGameController : GameBase
             return;
         }
         // Stepping below index 0 wraps to the top bet (25 goes to 10000).
-        betIndex = --betIndex;
+        betIndex--;
         if (betIndex < 0)
         {
             betIndex = bets.Length - 1;
