@@ -368,7 +368,7 @@ public class ReelRenderer : MonoBehaviour
         List<GameObject> lines = new List<GameObject>();
         // Adds virtual cells at columns -1 and 5 so the line extends past both edge reels.
         localPositions.Insert(0, new ReelPosition(-1, positions[0].Row));
-        localPositions.Add(new ReelPosition(5, positions[positions.Count - 1].Row));
+        localPositions.Add(new ReelPosition(REEL_COLUMNS, positions[positions.Count - 1].Row));
 
         for (int i = 0, e = localPositions.Count - 1; i < e; i++)
         {
